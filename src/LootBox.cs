@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LootBox : ScriptableObject
+{
+    public LootItem[] Items;
+}

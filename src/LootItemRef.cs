@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LootItemRef : ScriptableObject
+{
+    public LootItem Item;
+    public bool New;
+}
