@@ -54,7 +54,7 @@ public class LootChest : MonoBehaviour
             {
                 return 1;
             }
-            if (a.New && b.New)
+            if (a.New == b.New)
             {
                 return 0;
             }
