@@ -30,7 +30,7 @@ public class FishGroup
     {
         for (int i = 0; i < numberOfFishes; i++)
         {
-            SpawnScarceFish(minDepth, maxDepth);
+            SpawnFish(minDepth, maxDepth);
         }
     }
 
@@ -38,7 +38,7 @@ public class FishGroup
     /// One more fish of this group, placed between the given depths, anywhere across the camera
     /// width.
     /// </summary>
-    public void SpawnScarceFish(int minDepth, int maxDepth)
+    public void SpawnFish(int minDepth, int maxDepth)
     {
         float extentX = GameManager.Instance.CameraExtentX;
         Vector3 position = new Vector3(Random.Range(-extentX, extentX), Random.Range((float)maxDepth, minDepth), 0f);

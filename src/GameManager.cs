@@ -212,23 +212,23 @@ public class GameManager : MonoBehaviour // Main script for the game, that calls
                 // fish uses the depth range of group i.
                 fishGroupIndex = Mathf.Min(fishGroupArray.Length - 1, i + Random.Range(rareFishDistance.x, rareFishDistance.y+1));
                 fishGroup = fishGroupArray[fishGroupIndex];
-                fishGroup.SpawnScarceFish(currentMinDepth, currentMaxDepth);
+                fishGroup.SpawnFish(currentMinDepth, currentMaxDepth);
             }
         }
     }
 
     /// <summary>
-    /// The caller must keep latestSpawnedFishes below the array length. SpawnNextScarceFishes reads
+    /// The caller must keep latestSpawnedFishes below the array length. SpawnNextRareFishes reads
     /// the index before it is advanced.
     /// </summary>
     private void SpawnNextFishes()
     {
         fishGroupArray[latestSpawnedFishes].SpawnFishes();
-        SpawnNextScarceFishes();
+        SpawnNextRareFishes();
         latestSpawnedFishes++;
     }
 
-    private void SpawnNextScarceFishes()
+    private void SpawnNextRareFishes()
     {
         int fishGroupIndex = 0;
         FishGroup fishGroup = null;
@@ -244,7 +244,7 @@ public class GameManager : MonoBehaviour // Main script for the game, that calls
 
             fishGroupIndex = Mathf.Min(fishGroupArray.Length - 1, latestSpawnedFishes + Random.Range(rareFishDistance.x, rareFishDistance.y + 1));
             fishGroup = fishGroupArray[fishGroupIndex];
-            fishGroup.SpawnScarceFish(currentMinDepth, currentMaxDepth);
+            fishGroup.SpawnFish(currentMinDepth, currentMaxDepth);
         }
     }
 
