@@ -195,8 +195,6 @@ public class GameManager : MonoBehaviour // Main script for the game, that calls
     {
         for (int i = 0; i < fishGroupArray.Length; i++)
         {
-            int fishGroupIndex = 0;
-            FishGroup fishGroup = null;
             int currentMinDepth = fishGroupArray[i].minDepth;
             int currentMaxDepth = fishGroupArray[i].maxDepth;
 
@@ -210,9 +208,8 @@ public class GameManager : MonoBehaviour // Main script for the game, that calls
                 // The int Random.Range excludes its upper bound, hence the +1. The target group
                 // lies 2 to 4 groups deeper by default and is clamped to the last group, but the
                 // fish uses the depth range of group i.
-                fishGroupIndex = Mathf.Min(fishGroupArray.Length - 1, i + Random.Range(rareFishDistance.x, rareFishDistance.y+1));
-                fishGroup = fishGroupArray[fishGroupIndex];
-                fishGroup.SpawnFish(currentMinDepth, currentMaxDepth);
+                int fishGroupIndex = Mathf.Min(fishGroupArray.Length - 1, i + Random.Range(rareFishDistance.x, rareFishDistance.y+1));
+                fishGroupArray[fishGroupIndex].SpawnFish(currentMinDepth, currentMaxDepth);
             }
         }
     }
@@ -230,8 +227,6 @@ public class GameManager : MonoBehaviour // Main script for the game, that calls
 
     private void SpawnNextRareFishes()
     {
-        int fishGroupIndex = 0;
-        FishGroup fishGroup = null;
         int currentMinDepth = fishGroupArray[latestSpawnedFishes].minDepth;
         int currentMaxDepth = fishGroupArray[latestSpawnedFishes].maxDepth;
 
@@ -242,9 +237,8 @@ public class GameManager : MonoBehaviour // Main script for the game, that calls
                 continue;
             }
 
-            fishGroupIndex = Mathf.Min(fishGroupArray.Length - 1, latestSpawnedFishes + Random.Range(rareFishDistance.x, rareFishDistance.y + 1));
-            fishGroup = fishGroupArray[fishGroupIndex];
-            fishGroup.SpawnFish(currentMinDepth, currentMaxDepth);
+            int fishGroupIndex = Mathf.Min(fishGroupArray.Length - 1, latestSpawnedFishes + Random.Range(rareFishDistance.x, rareFishDistance.y + 1));
+            fishGroupArray[fishGroupIndex].SpawnFish(currentMinDepth, currentMaxDepth);
         }
     }
 

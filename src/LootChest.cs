@@ -183,8 +183,7 @@ public class LootChest : MonoBehaviour
     {
         pivotPoint.SetActive(false);
         try {
-            LootItemRef _ref = NextItem;
-            GameManager.Instance.OnLootChestEvent(_ref);
+            GameManager.Instance.OnLootChestEvent(NextItem);
         }
         catch (ArgumentOutOfRangeException e) {
             Console.WriteLine(e);

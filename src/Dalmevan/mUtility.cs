@@ -60,9 +60,7 @@ namespace Dalmevan
             // Size 5 at 1080x1920 gives a box 5.625 wide and 10 high, centred on the camera, with
             // no depth.
             float worldScreenHeight = MainCamera.orthographicSize * 2;
-            Bounds bounds =
-                new Bounds(MainCamera.transform.position, new Vector3(worldScreenHeight * aspect, worldScreenHeight, 0));
-            return bounds;
+            return new Bounds(MainCamera.transform.position, new Vector3(worldScreenHeight * aspect, worldScreenHeight, 0));
         }
 
         /// <summary>
